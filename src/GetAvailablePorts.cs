@@ -43,7 +43,7 @@ namespace InstallationUtility
                         arrayPortInfo[i] = (PORT_INFO_2)Marshal.PtrToStructure(pPorts, typeof(PORT_INFO_2));
                         // Windows packs the records back to back, so the next one starts one
                         // struct size further on.
-                        pPorts = (IntPtr)((Int32)(pPorts) + System.Runtime.InteropServices.Marshal.SizeOf(typeof(PORT_INFO_2)));
+                        pPorts = (IntPtr)((Int64)(pPorts) + System.Runtime.InteropServices.Marshal.SizeOf(typeof(PORT_INFO_2)));
                     }
                     pPorts = IntPtr.Zero;
                 }
