@@ -28,11 +28,11 @@ namespace InstallationUtility
 
             // Sizing call: with no buffer it fails but sets needed to the byte count, so its
             // return is ignored.
-            EnumPorts("", (int)2, pReturnedArray, (int)0, ref needed, ref returned);
+            EnumPorts("", 2, pReturnedArray, 0, ref needed, ref returned);
             try
             {
-                pReturnedArray = Marshal.AllocHGlobal(Convert.ToInt32(needed + 1));
-                if (EnumPorts("", (int)2, pReturnedArray, needed, ref needed, ref returned) != 0)
+                pReturnedArray = Marshal.AllocHGlobal(needed + 1);
+                if (EnumPorts("", 2, pReturnedArray, needed, ref needed, ref returned) != 0)
                 {
                     pPorts = pReturnedArray;
                     arrayPortInfo = new PORT_INFO_2[returned];
